@@ -1,0 +1,29 @@
+using GraphQL.Client.Http;
+using GraphQL.Client.Serializer.Newtonsoft;
+using System;
+using System.Configuration;
+using System.Net.Http;
+using analytic.WPF.Services;
+
+namespace analytic.WPF.GraphQL
+{
+public class GraphQLClientFactory
+{
+public static GraphQLHttpClient Create()
+    {
+        var baseUrl = (ConfigurationManager.AppSettings["ServerUrl"]
+                       ?? "").TrimEnd('/');
+
+        var httpClient = new HttpClient();
+        if (!string.IsNullOrEmpty(Services.Session.Token))
+            httpClient.DefaultRequestHeaders.Add("X-Token", Services.Session.Token);
+        else
+            httpClient.DefaultRequestHeaders.Add("X-User", Services.Session.WindowsLogin);
+
+        return new GraphQLHttpClient(
+            new GraphQLHttpClientOptions { EndPoint = new Uri(baseUrl + "/graphql") },
+            new NewtonsoftJsonSerializer(),
+            httpClient);
+    }
+}
+}

@@ -1,0 +1,9 @@
+namespace analytic.WPF.ViewModels.Shared
+{
+    /// <summary>
+    /// Элемент-разделитель
+    /// </summary>
+    public class SeparatorItem : ItemModelBase, IHamburgerMenuItemViewModel
+    {
+    }
+}

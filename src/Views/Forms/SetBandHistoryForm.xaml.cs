@@ -1,0 +1,16 @@
+using analytic.WPF.ViewModels.Forms;
+using System.Windows;
+
+namespace analytic.WPF.Views.Forms
+{
+    public partial class SetBandHistoryForm
+    {
+        public SetBandHistoryForm(string uwi)
+        {
+            InitializeComponent();
+            // One view model per window, built for the single UWI passed in.
+            var viewModel = new SetBandHistoryFormViewModel(uwi);
+            DataContext = viewModel;
+        }
+    }
+}
