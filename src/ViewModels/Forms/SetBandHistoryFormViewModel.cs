@@ -9,7 +9,6 @@ using GraphQL;
 using GraphQL.Client.Http;
 using GraphQL.Client.Serializer.Newtonsoft;
 using System.Windows;
-using analytic.WPF.Helpers;
 
 namespace analytic.WPF.ViewModels.Forms
 {
