@@ -113,6 +113,7 @@ private void OnParameterChanged()
         public DelegateCommand OpenShahmatkaCommand { get; }
         public DelegateCommand AssignOmCommand { get; }
         public DelegateCommand HistoryCommand { get; }
+        public DelegateCommand BandHistoryCommand { get; }
         public DelegateCommand AcknowledgeCommand { get; }
         public DelegateCommand LoadCommand { get; }
         public DelegateCommand SetIntervalCommand { get; }
@@ -131,6 +132,8 @@ private void OnParameterChanged()
             OpenShahmatkaCommand = new DelegateCommand(OpenShahmatka);
             AssignOmCommand = new DelegateCommand(OpenOmForm);
             HistoryCommand = new DelegateCommand(() => OpenHistory());
+            BandHistoryCommand = new DelegateCommand(() =>
+                new SetBandHistoryForm(WellSearch) { Owner = Application.Current.MainWindow }.ShowDialog());
             AcknowledgeCommand = new DelegateCommand(OpenAcknowledge);
 
             LoadCommand = new DelegateCommand(async () => await LoadAsync());
