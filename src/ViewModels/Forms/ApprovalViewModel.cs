@@ -138,9 +138,8 @@ namespace analytic.WPF.ViewModels.Forms
             RejectCommand = new DelegateCommand(() => ChangeStatus(Id, false));
 
             Id = data.Id;
-            // DateTimeOffset.Date keeps the date with the time set to midnight, and ToString
-            // formats it in the current culture.
-            Date = data.CreationDate.Date.ToString();
+            // Only the date is shown, as dd.MM.yyyy.
+            Date = data.CreationDate.ToString("dd.MM.yyyy");
             Fio = data.Author;      
             Qzh = data.NewQzh;          
             Qn = data.NewQn;              
@@ -153,7 +152,7 @@ namespace analytic.WPF.ViewModels.Forms
             Tasks.Add(new ApprovalTask
             {
                 Name = data.TaskName,
-                PlanDate = data.TaskPlanDate?.Date.ToString()
+                PlanDate = data.TaskPlanDate?.ToString("dd.MM.yyyy")
             });
         }
 

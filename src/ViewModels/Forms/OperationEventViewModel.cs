@@ -171,9 +171,9 @@ namespace analytic.WPF.ViewModels.Forms
 
             try
             {
-                // This flag is never set to true here, so every measure is sent with syncToOracle
-                // = false.
-                bool syncToOracle = false;
+                // The "load to Шахматка" box of the form decides whether the measure is synced to
+                // Oracle.
+                bool syncToOracle = LoadToShax;
                 // string.Join turns null entries into empty segments, so the separator count stays
                 // fixed. For example, reason "A", null, action "B", null gives "A; ; B; ".
                 string description = string.Join("; ", ReasonAnomaly, LossType, ReturnActions, Task);

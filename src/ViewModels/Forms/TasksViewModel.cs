@@ -30,6 +30,18 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
         set => SetProperty(() => EndDate, value);
     }
 
+    public OMDTO SelectedTask
+    {
+        get => GetProperty(() => SelectedTask);
+        set => SetProperty(() => SelectedTask, value);
+    }
+
+    public OmStatus SelectedStatus
+    {
+        get => GetProperty(() => SelectedStatus);
+        set => SetProperty(() => SelectedStatus, value);
+    }
+
     public DelegateCommand GetOm { get; }
     public DelegateCommand HistoryCommand { get; }
     public DelegateCommand ExportExcelCommand { get; }
@@ -46,7 +58,7 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
         GetOm = new DelegateCommand(() => GetOM());
         HistoryCommand = new DelegateCommand(() => OpenHistory());
         ExportExcelCommand = new DelegateCommand(() => { });
-        ChangeStatusCommand = new DelegateCommand(() => { });
+        ChangeStatusCommand = new DelegateCommand(() => { if (SelectedTask != null) ChangeStatus(SelectedTask.Id, SelectedStatus); });
 
         //Базовые даты
         EndDate = DateTime.Today;
