@@ -26,7 +26,11 @@ namespace analytic.WPF.Tests
             return new StandInServer(app);
         }
 
-        public async ValueTask DisposeAsync() => await app.DisposeAsync();
+        public async ValueTask DisposeAsync()
+        {
+            await app.StopAsync();
+            await app.DisposeAsync();
+        }
     }
 
     /// <summary>One port and the static Session: these tests run one at a time.</summary>
