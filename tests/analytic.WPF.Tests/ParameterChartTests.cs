@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using analytic.WPF.Entites;
 using analytic.WPF.ViewModels.WellCard;
 using Xunit;
