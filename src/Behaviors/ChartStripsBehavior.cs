@@ -16,6 +16,9 @@ public static class ChartStripsBehavior
         DependencyProperty.RegisterAttached("Zones", typeof(System.Collections.IEnumerable),
             typeof(ChartStripsBehavior), new PropertyMetadata(null, OnZonesChanged));
 
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<AxisX2D, NotifyCollectionChangedEventHandler> Handlers =
+        new System.Runtime.CompilerServices.ConditionalWeakTable<AxisX2D, NotifyCollectionChangedEventHandler>();
+
     public static void SetZones(DependencyObject o, System.Collections.IEnumerable v) => o.SetValue(ZonesProperty, v);
 
     public static System.Collections.IEnumerable GetZones(DependencyObject o) =>
@@ -25,10 +28,12 @@ public static class ChartStripsBehavior
     {
         if (!(d is AxisX2D axis)) return;
 
+        // One handler per axis, so the old collection gives up the very handler it was given.
+        var handler = Handlers.GetValue(axis, a => (_, __) => Rebuild(a));
         if (e.OldValue is INotifyCollectionChanged oldC)
-            oldC.CollectionChanged -= (_, __) => Rebuild(axis);
+            oldC.CollectionChanged -= handler;
         if (e.NewValue is INotifyCollectionChanged newC)
-            newC.CollectionChanged += (_, __) => Rebuild(axis);
+            newC.CollectionChanged += handler;
 
         Rebuild(axis);
     }

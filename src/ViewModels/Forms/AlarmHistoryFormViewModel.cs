@@ -93,7 +93,7 @@ namespace analytic.WPF.ViewModels.Forms
                     // The list is cleared only after an error-free reply, so on a GraphQL error
                     // the earlier rows remain.
                     History.Clear();
-                    foreach (var item in graphQLResponse.Data?.AlarmActionLog)
+                    foreach (var item in graphQLResponse.Data?.AlarmActionLog ?? new AlarmHistory[0])
                     {
                         History.Add(item); 
                     }

@@ -300,6 +300,9 @@ private void OpenOmForm()
                 return;
             }
 
+            // The previous well's charts go before the request, so an error or an empty period
+            // leaves no charts under the new well's title.
+            Parameters.Clear();
             try
             {
                 var client = GraphQLClientFactory.Create();
@@ -338,7 +341,6 @@ private void OpenOmForm()
                 }
 
                 // Точки приходят МК + параметрами — раскладываем по графикам
-                Parameters.Clear();
 
                 // One chart per ParamId, ordered by id; the name comes from the group's first
                 // point, or "Параметр <id>" when that is null.
