@@ -22,7 +22,7 @@ namespace analytic.WPF
         /// Forms are kept in fields so that a repeated click activates the open window. A closed
         /// window is no longer visible, so a new one is created.
         /// </summary>
-        private AlarmsForm _alarms_form;
+        private AlarmsForm _alarmsForm;
         private readonly AlarmSignalRService _signalR = new AlarmSignalRService();
 
         // URL сервера и отделение из app.config (<appSettings>).
@@ -35,8 +35,8 @@ namespace analytic.WPF
             ConfigurationManager.AppSettings["Department"] ?? "ЦДНГ-3";
 
         private ApprovalForm approvalForm;
-        private ShortfallsForm shortfallsForm_new;
-        private LegendForm legendFormForm;
+        private ShortfallsForm shortfallsForm;
+        private LegendForm legendForm;
 
         public MainWindow()
         {
@@ -82,15 +82,15 @@ namespace analytic.WPF
         /// <summary>Открытие окна тревог.</summary>
         private void AlarmsButton_Click(object sender, RoutedEventArgs e)
         {
-            if (_alarms_form == null || !_alarms_form.IsVisible)
+            if (_alarmsForm == null || !_alarmsForm.IsVisible)
             {
                 // Shares the main window's MainViewModel, so both windows work on the same state.
-                _alarms_form = new AlarmsForm { Owner = this, DataContext = this.DataContext };
-                _alarms_form.Show();
+                _alarmsForm = new AlarmsForm { Owner = this, DataContext = this.DataContext };
+                _alarmsForm.Show();
             }
             else
             {
-                _alarms_form.Activate();
+                _alarmsForm.Activate();
             }
         }
 
@@ -186,17 +186,17 @@ namespace analytic.WPF
         private void ShortfallsButton_Click(object sender, RoutedEventArgs e)
         {
             // если окно Shortfalls закрыто — создаём новое
-            if (shortfallsForm_new == null || !shortfallsForm_new.IsVisible)
+            if (shortfallsForm == null || !shortfallsForm.IsVisible)
             {
-                shortfallsForm_new = new ShortfallsForm
+                shortfallsForm = new ShortfallsForm
                 {
                     Owner = this
                 };
-                shortfallsForm_new.Show();
+                shortfallsForm.Show();
             }
             else
             {
-                shortfallsForm_new.Activate();
+                shortfallsForm.Activate();
             }
         }
 
@@ -221,18 +221,18 @@ namespace analytic.WPF
         private void BrushButton_Click(object sender, RoutedEventArgs e)
         {
             // Unlike the other forms, a second click closes the legend instead of activating it.
-            if (legendFormForm == null || !legendFormForm.IsVisible)
+            if (legendForm == null || !legendForm.IsVisible)
             {                
-                legendFormForm = new LegendForm
+                legendForm = new LegendForm
                 {
                     Owner = this
                 };
-                legendFormForm.Show();
+                legendForm.Show();
             }
             else
             {
-                legendFormForm.Close();
-                legendFormForm = null;
+                legendForm.Close();
+                legendForm = null;
             }
         }
 

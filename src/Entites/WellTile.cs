@@ -36,7 +36,7 @@ public class WellTile
 
     // Состояние скважины по последнему отчёту (поле Состояние)
     public string State { get; set; }
-    public DateTime? date { get; set; }
+    public DateTime? Date { get; set; }
 
 
     /// <summary>"RED" или "YELLOW" из анализов, для иных – "normal"</summary>

@@ -42,12 +42,11 @@ namespace analytic.WPF.Services
                     break;
             }
 
-            var denied = new AccessDeniedForm(message).ShowDialog() == true;
-            if (!denied)
+            var adminChosen = new AccessDeniedForm(message).ShowDialog() == true;
+            if (!adminChosen)
                 return false;
 
-            var login = new AdminLoginForm().ShowDialog() == true;
-            return login;
+            return new AdminLoginForm().ShowDialog() == true;
         }
 
         /// <summary>Вход по Windows-сессии</summary>

@@ -60,7 +60,7 @@ namespace analytic.WPF.ViewModels.Forms
                         }
                     };
 
-                    var graphQLResponse = await client.SendQueryAsync<AlarmHisApprovalModeWellResponse>(graphQLRequest);
+                    var graphQLResponse = await client.SendQueryAsync<ApprovalWellModeListResponse>(graphQLRequest);
                     var graphqlErrors = graphQLResponse.Errors;
                     if (graphqlErrors != null && graphqlErrors.Any())
                     {
@@ -104,7 +104,7 @@ namespace analytic.WPF.ViewModels.Forms
 
         public double? Hd { get; set; }                // NewHd
 
-        public double? Rz { get; set; }                // NewPz
+        public double? Pz { get; set; }                // NewPz
 
         public bool IsTaskOpen
         {
@@ -145,7 +145,7 @@ namespace analytic.WPF.ViewModels.Forms
             Qn = data.NewQn;              
             Percent = data.NewWatercut;          
             Hd = data.NewHd;               
-            Rz = data.NewPz;
+            Pz = data.NewPz;
 
             // There is always exactly one task entry, even when TaskName is null. PlanDate stays
             // null when the plan date is missing.
@@ -182,7 +182,7 @@ namespace analytic.WPF.ViewModels.Forms
                         }
                     };
 
-                    var graphQLResponse = await client.SendQueryAsync<AlarmHisApprovalModeWellResponse>(graphQLRequest);
+                    var graphQLResponse = await client.SendQueryAsync<ApprovalWellModeListResponse>(graphQLRequest);
                     var graphqlErrors = graphQLResponse.Errors;
                     if (graphqlErrors != null && graphqlErrors.Any())
                     {
@@ -197,7 +197,7 @@ namespace analytic.WPF.ViewModels.Forms
         }
     }
 
-    public class AlarmHisApprovalModeWellResponse
+    public class ApprovalWellModeListResponse
     {
         public ApprovalWellMode[] ApprovalWellModeList;
     }

@@ -133,9 +133,9 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
                 Tasks.Add(t);
             }
         }
-        catch(Exception Е)
+        catch(Exception ex)
         {
-            MessageBox.Show(Е.ToString(),"Произошла ошибка во время получения заданий.");
+            MessageBox.Show(ex.ToString(),"Произошла ошибка во время получения заданий.");
         }
        
     }
@@ -162,9 +162,9 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
             }
             GetOM();
         }
-        catch (Exception е)
+        catch (Exception ex)
         {
-            MessageBox.Show(е.ToString(), "Связь с бэком не удалась");
+            MessageBox.Show(ex.ToString(), "Связь с бэком не удалась");
         }
         
     }

@@ -116,7 +116,7 @@ namespace analytic.WPF.ViewModels.HeatMap
                     FlowRate = w.Qn ?? 0,
                     State = w.State,
                     GroupKey = Normalize(w.Department),
-                    date = date ?? DateTime.Today
+                    Date = date ?? DateTime.Today
                 }).ToArray();
 
                 // Rescale runs before Wells is replaced so the view gets sized tiles. IsLoaded and

@@ -5,7 +5,7 @@ namespace analytic.WPF.ViewModels.Shared
     /// <summary>
     /// Элемент бокового меню подменю
     /// </summary>
-    public class SubMenuItemModel : ContentItemModelWith, IHamburgerMenuItemViewModel
+    public class SubMenuItemModel : ContentItemModel, IHamburgerMenuItemViewModel
     {
         /// <summary>
         /// Признак того, что нужно брать IsSelected локально или в родительском HamburgerItemModel

@@ -169,20 +169,20 @@ namespace analytic.WPF.ViewModels.WellCard
             // closed.
             for (int i = 0; i <= Points.Count; i++)
             {
-                BandPoint findOut = null;
+                BandPoint band = null;
                 bool viol = false;
                 // A point with no band entry at its exact timestamp counts as in range and ends
                 // the current run.
-                if (i < Points.Count && bandByArg.TryGetValue(Points[i].Arg, out findOut))
+                if (i < Points.Count && bandByArg.TryGetValue(Points[i].Arg, out band))
                 {
-                    viol = Points[i].Val < findOut.Low || Points[i].Val > findOut.High;
+                    viol = Points[i].Val < band.Low || Points[i].Val > band.High;
                 }
                 if (viol)
                 {
                     if (runStart < 0) { runStart = i; runRed = false; }
                     // A run is red if any of its points lies outside the red limits, and yellow
                     // otherwise.
-                    if (Points[i].Val < findOut.LowRed || Points[i].Val > findOut.HighRed) runRed = true;
+                    if (Points[i].Val < band.LowRed || Points[i].Val > band.HighRed) runRed = true;
                 }
                 else if (runStart >= 0)
                 {

@@ -38,15 +38,15 @@ private void OnParameterChanged()
         ? $"Скважина {tile.Name}"
         : $"Скважина {tile.Name} {tile.Field}";
     
-    // tile.date may be null, leaving both dates null; LoadAsync then falls back to today and 30
+    // tile.Date may be null, leaving both dates null; LoadAsync then falls back to today and 30
     // days before.
-    EndDate = tile.date;
-    StartDate = tile.date?.AddDays(-30);
+    EndDate = tile.Date;
+    StartDate = tile.Date?.AddDays(-30);
 
     // The three loads are not awaited and run side by side; each reports its own failure in a
     // separate message box.
     LoadCommand.Execute(null);
-    LoadInfoAsync(tile.Uwi, tile.date);
+    LoadInfoAsync(tile.Uwi, tile.Date);
     LoadAlarmsAsync(tile.Uwi);   // подгружаем алармы по скважине
 }
 
@@ -179,9 +179,9 @@ private void OpenOmForm()
     string uwi = ((WellTile)Parameter).Uwi;
     var alarm = CurrentAlarm();
     // 0 is passed when the well has no active alarm.
-    int mktId = alarm == null ? 0 : alarm.Id;
+    int alarmId = alarm == null ? 0 : alarm.Id;
 
-    var dlg = new analytic.WPF.Views.Forms.OperationEventForm(uwi, well, mktId)
+    var dlg = new analytic.WPF.Views.Forms.OperationEventForm(uwi, well, alarmId)
     {
         Owner = Application.Current != null ? Application.Current.MainWindow : null
     };

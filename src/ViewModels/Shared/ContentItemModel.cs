@@ -3,7 +3,7 @@ namespace analytic.WPF.ViewModels.Shared
     /// <summary>
     /// Элемент меню с содержимым
     /// </summary>
-    public class ContentItemModelWith : GlyphItemModel
+    public class ContentItemModel : GlyphItemModel
     {
         public object Content
         {
@@ -11,7 +11,7 @@ namespace analytic.WPF.ViewModels.Shared
             set => SetProperty(() => Content, value);
         }
 
-        public ContentItemModelWith(object content)
+        public ContentItemModel(object content)
         {
             Content = content;
         }
@@ -20,7 +20,7 @@ namespace analytic.WPF.ViewModels.Shared
     /// <summary>
     /// Элемент меню, который можно выбрать
     /// </summary>
-    public class SelectableItemModel : ContentItemModelWith
+    public class SelectableItemModel : ContentItemModel
     {
         public SelectableItemModel(object content) : base(content) {}
     }
