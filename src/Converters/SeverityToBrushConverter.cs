@@ -9,13 +9,13 @@ namespace analytic.WPF.Converters
 {
 public class SeverityToBrushConverter : IValueConverter
 {
-    private static readonly Brush Red = new SolidColorBrush(Color.FromRgb(0xFF, 0x00, 0x00));
-    private static readonly Brush Yellow = new SolidColorBrush(Color.FromRgb(0xFF, 0xFF, 0x00));
-    private static readonly Brush Green = new SolidColorBrush(Color.FromRgb(0x00, 0x80, 0x00));
-    private static readonly Brush Gray = new SolidColorBrush(Color.FromRgb(0xD3, 0xD3, 0xD3));
+    private static readonly Brush Red = new SolidColorBrush(Colors.Red);
+    private static readonly Brush Yellow = new SolidColorBrush(Colors.Yellow);
+    private static readonly Brush Green = new SolidColorBrush(Colors.Green);
+    private static readonly Brush Gray = new SolidColorBrush(Colors.LightGray);
     private static readonly Brush White = new SolidColorBrush(Colors.White);
 
-    private static readonly Brush HatchOnWhite = MakeHatch(Colors.White, Color.FromRgb(0xFF, 0x00, 0x00));
+    private static readonly Brush HatchOnWhite = MakeHatch(Colors.White, Colors.Red);
     private static readonly Brush HatchOnRed = MakeHatch(Colors.Red, Colors.White);
 
     private static Brush MakeHatch(Color background, Color line)

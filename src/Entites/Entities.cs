@@ -32,7 +32,7 @@ public class Anomaly
 
     public string Time { get; set; }
     public string Text { get; set; }
-    public System.Windows.Media.Brush Dot { get; set; }
+    public Brush Dot { get; set; }
 
     public int Id { get; set; }
     public bool IsActive { get; set; } // true - аномалия, false - норма

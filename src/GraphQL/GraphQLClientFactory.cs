@@ -15,10 +15,10 @@ public static GraphQLHttpClient Create()
                        ?? "").TrimEnd('/');
 
         var httpClient = new HttpClient();
-        if (!string.IsNullOrEmpty(Services.Session.Token))
-            httpClient.DefaultRequestHeaders.Add("X-Token", Services.Session.Token);
+        if (!string.IsNullOrEmpty(Session.Token))
+            httpClient.DefaultRequestHeaders.Add("X-Token", Session.Token);
         else
-            httpClient.DefaultRequestHeaders.Add("X-User", Services.Session.WindowsLogin);
+            httpClient.DefaultRequestHeaders.Add("X-User", Session.WindowsLogin);
 
         return new GraphQLHttpClient(
             new GraphQLHttpClientOptions { EndPoint = new Uri(baseUrl + "/graphql") },

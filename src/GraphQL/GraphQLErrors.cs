@@ -17,7 +17,7 @@ namespace analytic.WPF.GraphQL
             {
                 sb.AppendLine(e.Message);
                 if (e.Extensions != null)
-                    sb.AppendLine(Newtonsoft.Json.JsonConvert.SerializeObject(e.Extensions, Newtonsoft.Json.Formatting.Indented));
+                    sb.AppendLine(JsonConvert.SerializeObject(e.Extensions, Formatting.Indented));
                 sb.AppendLine();
             }
             return sb.ToString();

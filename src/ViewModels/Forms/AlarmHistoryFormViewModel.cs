@@ -86,7 +86,7 @@ namespace analytic.WPF.ViewModels.Forms
                     var graphqlErrors = graphQLResponse.Errors;
                     if (graphqlErrors != null && graphqlErrors.Any())
                     {
-                        System.Windows.MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Получение истории алармов)");
+                        MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Получение истории алармов)");
                         return;
                     }
 
@@ -102,7 +102,7 @@ namespace analytic.WPF.ViewModels.Forms
                 catch (Exception ex)
                 {
 
-                    System.Windows.MessageBox.Show(ex.ToString(), "Произошла ошибка во время получения истории алармов.");
+                    MessageBox.Show(ex.ToString(), "Произошла ошибка во время получения истории алармов.");
                 }
         }
     }

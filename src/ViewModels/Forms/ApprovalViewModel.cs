@@ -64,7 +64,7 @@ namespace analytic.WPF.ViewModels.Forms
                     var graphqlErrors = graphQLResponse.Errors;
                     if (graphqlErrors != null && graphqlErrors.Any())
                     {
-                        System.Windows.MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Согласование режима скважины)");
+                        MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Согласование режима скважины)");
                         return;
                     }
 
@@ -78,7 +78,7 @@ namespace analytic.WPF.ViewModels.Forms
                 }
                 catch (Exception ex)
                 {
-                    System.Windows.MessageBox.Show(ex.ToString(), "Информация о согласовании режима скважины не загрузилась");
+                    MessageBox.Show(ex.ToString(), "Информация о согласовании режима скважины не загрузилась");
                 }
         }
     }                      
@@ -186,13 +186,13 @@ namespace analytic.WPF.ViewModels.Forms
                     var graphqlErrors = graphQLResponse.Errors;
                     if (graphqlErrors != null && graphqlErrors.Any())
                     {
-                        System.Windows.MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (смена статуса согласования режима скважины)");
+                        MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (смена статуса согласования режима скважины)");
                         return;
                     }
                 }
                 catch (Exception ex)
                 {
-                    System.Windows.MessageBox.Show(ex.ToString(), "Смена статуса согласования режима скважины не удалась.");
+                    MessageBox.Show(ex.ToString(), "Смена статуса согласования режима скважины не удалась.");
                 }
         }
     }

@@ -81,7 +81,7 @@ namespace analytic.WPF.ViewModels.Forms
                     var graphqlErrors = graphQLResponse.Errors;
                     if (graphqlErrors != null && graphqlErrors.Any())
                     {
-                        System.Windows.MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Получение истории заданий)");
+                        MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Получение истории заданий)");
                         return;
                     }
 
@@ -97,7 +97,7 @@ namespace analytic.WPF.ViewModels.Forms
                 catch (Exception ex)
                 {
 
-                    System.Windows.MessageBox.Show(ex.ToString(), "Произошла ошибка во время получения истории заданий.");
+                    MessageBox.Show(ex.ToString(), "Произошла ошибка во время получения истории заданий.");
                 }
         }
     }

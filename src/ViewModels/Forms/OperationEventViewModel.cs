@@ -171,9 +171,6 @@ namespace analytic.WPF.ViewModels.Forms
 
             try
             {
-                // The "load to Шахматка" box of the form decides whether the measure is synced to
-                // Oracle.
-                bool syncToOracle = LoadToShax;
                 // string.Join turns null entries into empty segments, so the separator count stays
                 // fixed. For example, reason "A", null, action "B", null gives "A; ; B; ".
                 string description = string.Join("; ", ReasonAnomaly, LossType, ReturnActions, Task);
@@ -245,7 +242,9 @@ namespace analytic.WPF.ViewModels.Forms
                         curQzh = Tm.Qzh,
                         curWatercut = Tm.Percent,
                         includeInShortfall = IncludeInShortfall,
-                        syncToOracle = syncToOracle
+                        // The "load to Шахматка" box of the form decides whether the measure is
+                        // synced to Oracle.
+                        syncToOracle = LoadToShax
                     }
                 };
 

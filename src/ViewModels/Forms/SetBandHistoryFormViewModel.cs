@@ -92,7 +92,7 @@ namespace analytic.WPF.ViewModels.Forms
                     var graphqlErrors = graphQLResponse.Errors;
                     if (graphqlErrors != null && graphqlErrors.Any())
                     {
-                        System.Windows.MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Получение истории уставок)");
+                        MessageBox.Show(GraphQLErrors.Describe(graphqlErrors), "Ошибка GraphQL (Получение истории уставок)");
                         return;
                     }
 
@@ -108,7 +108,7 @@ namespace analytic.WPF.ViewModels.Forms
                 catch (Exception ex)
                 {
 
-                    System.Windows.MessageBox.Show(ex.ToString(), "Произошла ошибка во время истории уставок.");
+                    MessageBox.Show(ex.ToString(), "Произошла ошибка во время истории уставок.");
                 }
         }
     }

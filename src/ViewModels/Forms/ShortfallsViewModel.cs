@@ -201,7 +201,7 @@ namespace analytic.WPF.ViewModels.Forms
         /// null) gives null.
         /// </summary>
         private static double? Dev(double? value, double? mode) =>
-            (value != null && mode != null) ? value - mode : (double?)null;
+            (value != null && mode != null) ? value - mode : null;
     }
 
     /// <summary>

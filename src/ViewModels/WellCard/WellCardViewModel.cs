@@ -19,7 +19,7 @@ using System.Windows;
 
 namespace analytic.WPF.ViewModels.WellCard
 {
-    public class WellCardViewModel : BindableBase, DevExpress.Mvvm.ISupportParameter
+    public class WellCardViewModel : BindableBase, ISupportParameter
     {
         public object Parameter
 {
@@ -181,7 +181,7 @@ private void OpenOmForm()
     // 0 is passed when the well has no active alarm.
     int alarmId = alarm == null ? 0 : alarm.Id;
 
-    var dlg = new analytic.WPF.Views.Forms.OperationEventForm(uwi, well, alarmId)
+    var dlg = new OperationEventForm(uwi, well, alarmId)
     {
         Owner = Application.Current != null ? Application.Current.MainWindow : null
     };
@@ -222,7 +222,7 @@ private void OpenOmForm()
 
         private void OpenHistory()
         {
-            var dlg = new analytic.WPF.Views.Forms.AlarmsHistoryForm(WellSearch)
+            var dlg = new AlarmsHistoryForm(WellSearch)
             {
                 Owner = Application.Current.MainWindow
             };
@@ -657,10 +657,10 @@ public class WellAlarmDto
         {
             // Closed alarms are grey; active ones are red only for severity RED in any case, and
             // yellow for any other severity.
-            if (!IsActive(a)) return System.Windows.Media.Color.FromRgb(0xD3, 0xD3, 0xD3);
+            if (!IsActive(a)) return System.Windows.Media.Colors.LightGray;
             return string.Equals(a.Severity, "RED", StringComparison.OrdinalIgnoreCase)
-                ? System.Windows.Media.Color.FromRgb(0xFF, 0x00, 0x00)
-                : System.Windows.Media.Color.FromRgb(0xFF, 0xFF, 0x00);
+                ? System.Windows.Media.Colors.Red
+                : System.Windows.Media.Colors.Yellow;
         }
     }
 }

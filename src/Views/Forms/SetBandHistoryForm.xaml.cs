@@ -9,8 +9,7 @@ namespace analytic.WPF.Views.Forms
         {
             InitializeComponent();
             // One view model per window, built for the single UWI passed in.
-            var viewModel = new SetBandHistoryFormViewModel(uwi);
-            DataContext = viewModel;
+            DataContext = new SetBandHistoryFormViewModel(uwi);
         }
     }
 }
