@@ -47,12 +47,6 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
     public DelegateCommand ExportExcelCommand { get; }
     public DelegateCommand ChangeStatusCommand { get; }
 
-
-
-
-
-
-
     public TasksViewModel()
     {
         GetOm = new DelegateCommand(() => GetOM());
@@ -67,16 +61,6 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
         //Подтянуть задания при открытии
         GetOM();
     }
-
-
-
-
-
-
-
-
-
-
 
     #region логика кнопок страницы 
     private async void GetOM()
@@ -169,22 +153,6 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
         
     }
 
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
     private void OpenHistory()
     {
         var window = new OperationEventHistoryForm { Owner = Application.Current.MainWindow };
@@ -193,7 +161,6 @@ public ObservableCollection<OMDTO> Tasks { get; } = new ObservableCollection<OMD
     #endregion
 
 }
-
 
 //Дто для записи в лист
 public class OMDTO
